@@ -1,5 +1,3 @@
-using Gurock.SmartInspect;
-using LogManager;
 using Syririx.AlphaCom.AlphaNet.Properties;
 using System;
 using System.Collections.Generic;
