@@ -3,6 +3,7 @@ using Syririx.AlphaCom.Data.State.InMemory;
 using Syririx.AlphaCom.Data.State.MSSQL;
 using System;
 using System.Collections.Generic;
+using CallRequest = Syririx.AlphaCom.AlphaNet.Messages.CallRequest;
 
 namespace Syririx.AlphaCom.Data.State
 {

@@ -16,6 +16,16 @@ namespace Syririx.AlphaCom.Data.State
 
     
     /// <summary>
+    /// What UpdateStation did with a station: updated a known one or added a new one
+    /// </summary>
+    public enum AlphaComStationStateUpdateCode
+    {
+        Updated = 0,
+        Added = 1,
+    }
+
+
+    /// <summary>
     /// not_verified
     /// Sending message to SipPhone in order to display status
     /// displays status
