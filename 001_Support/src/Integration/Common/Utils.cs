@@ -3,12 +3,41 @@ using System.Diagnostics;
 using System.Security.Cryptography;
 using IR.Integriti.Integration.Interface;
 using IR.Integriti.Integration.Interface.InterfaceTypes;
+using IR.Integration.Common;
 using Support;
 
 namespace Integration.Common
 {
 	public static class Utils
 	{
+		private delegate bool DecryptHandler(EasyCrypto crypto, string src, out string result, string key, string iv);
+
+		private static readonly Func<IHostInterface, int, string> FeatureBoxFetcher = (host, requestId) => host.GetFeatureBox(requestId);
+
+		private static readonly Func<FeatureBox> EmptyFeatureBoxFactory = () => new FeatureBox();
+
+		private static readonly Func<Guid, EasyCrypto> CryptoKeyFactory = secret => new EasyCrypto(secret);
+
+		private static readonly DecryptHandler Decryptor = (EasyCrypto crypto, string src, out string result, string key, string iv) => crypto.Decrypt(src, out result, key, iv);
+
+		private static readonly Func<FeatureBox, int> FeatureBoxIdReader = featureBox => featureBox.Id;
+
+		private static readonly Func<IHostInterface, FeatureBox> FeatureBoxProvider = RetrieveFeatureBox;
+
+		private static readonly Func<DeviceInfo, DeviceType> DeviceTypeReader = device => device.GetDeviceType();
+
+		private static readonly Func<DeviceInfo, Guid> DeviceIdReader = device => device.GetId();
+
+		private static readonly Action<IHostInterface, Guid, DeviceState, string> DeviceStateWriter = (host, deviceId, state, text) => host.ReportDeviceState(deviceId, state, text);
+
+		private static readonly Func<FeatureBox, int> ConnectionLicenseCounter = featureBox => featureBox.ConnectionLicenses;
+
+		private static readonly Func<FeatureBox, int> DeviceLicenseCounter = featureBox => featureBox.DeviceLicenses;
+
+		private static readonly Func<FeatureBox, int> CqritLicenseCounter = featureBox => featureBox.CqritLicenses;
+
+		private static readonly Func<FeatureBox, int> KeyLockerLicenseCounter = featureBox => featureBox.KeyLockerLicenses;
+
 		public static FeatureBox RetrieveFeatureBox(IHostInterface hostInterface)
 		{
 			byte[] randBytes = new byte[4];

@@ -24,6 +24,10 @@ namespace IR.Integration.Common
 			set;
 		}
 
+		private static readonly Action<EasyCrypto, Guid> SecretWriter = (crypto, secret) => crypto.Secret = secret;
+
+		private static readonly Func<EasyCrypto, Guid> SecretReader = crypto => crypto.Secret;
+
 		private Guid GetEffectiveSecret()
 		{
 			if (SecretReader.Invoke(this) == Guid.Empty)
