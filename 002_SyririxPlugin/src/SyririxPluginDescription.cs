@@ -9,6 +9,7 @@ using Syririx.AlphaCom.Data.State;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using DeviceInfo = IR.Integriti.Integration.Interface.DeviceInfo;
 
 
 
@@ -103,8 +104,8 @@ namespace SyririxPlugin
             IntercomConnectionDetails loginDetails = IntegrationSerializeHelper.DeserializeItem<IntercomConnectionDetails>(parentInfo.GetDeviceSettings());
 
             if (ThisAlphaState == null)
-                ThisAlphaState = new AlphaComState(AlphaComStateStorages.Memory);
-            AlphaNetClient client = new AlphaNetClient(loginDetails.IPAddress, loginDetails.IPPort) { VerboseLevel = VerboseLevel.Debug };
+                ThisAlphaState = new AlphaComState(AlphaComStateStorages.IN_MEMORY);
+            AlphaNetClient client = new AlphaNetClient(loginDetails.IPAddress, loginDetails.Port) { VerboseLevel = VerboseLevel.Debug };
             List<DeviceInfo> results = new List<DeviceInfo>();
             client.AutoGetStationState = true;
             client.OnStationStateReceived += childClient_OnStationStateReceived;
@@ -121,7 +122,7 @@ namespace SyririxPlugin
             {
                 // An existing child whose address matches is reused so its id is kept. Otherwise a
                 // new DeviceInfo is created.
-                var existingDev = parentInfo.GetChildDevices().FirstOrDefault(i => i.GetDeviceAddress().Equals(x.MessageSource));
+                var existingDev = parentInfo.GetChildDevices().FirstOrDefault(i => i.GetDeviceAddress().Equals(x.DirectoryNumber.GetNodeDirNoString()));
                 if (existingDev == null)
                     existingDev = DeviceInfo.Create();
 
@@ -555,7 +556,7 @@ namespace SyririxPlugin
                 if (oldValue == newValue)
                     continue;
 
-                string message = string.Format(EmbeddedResources.PackedStringTable.ReadString(2638), bitmapName, i + 1,
+                string message = string.Format(Support.StringTable.ReadString(2638), bitmapName, i + 1,
                     stationState.DisplayText, stationState.DirectoryNumber.GetDirNo(), Convert.ToInt16(newValue));
                 HostInterface.LogMessage(LoggingLevel.Verbose, message);
 
@@ -573,7 +574,7 @@ namespace SyririxPlugin
         /// The first station must be a child of a persisted connection, found through
         /// NodeToConnectionIds. Callers pass the station that owns the queue entry first, which is
         /// not always the one that sent it. An entry with a second station is kept only when one of
-        /// the two is the connection's OriginatingStation; other entries are dropped.
+        /// the two is the connection's MasterStationDirectoryNumber; other entries are dropped.
         /// </summary>
         static void ProcessQueueElement(StationState sendingStation, StationState receivingStation, int connectionId,
             string text, QueueType queueType, bool removeEntry)
@@ -594,11 +595,11 @@ namespace SyririxPlugin
 
             if (receivingStation != null)
             {
-                if (sendingStation.DirectoryNumber.GetDirNo().Equals(conn.LoginDetails.OriginatingStation))
+                if (sendingStation.DirectoryNumber.GetDirNo().Equals(conn.LoginDetails.MasterStationDirectoryNumber))
                 {
                     otherStationNodeString = receivingStation.DirectoryNumber.GetNodeDirNoString();
                 }
-                else if (receivingStation.DirectoryNumber.GetDirNo().Equals(conn.LoginDetails.OriginatingStation))
+                else if (receivingStation.DirectoryNumber.GetDirNo().Equals(conn.LoginDetails.MasterStationDirectoryNumber))
                 {
                     otherStationNodeString = sendingStation.DirectoryNumber.GetNodeDirNoString();
                 }
@@ -695,9 +696,9 @@ namespace SyririxPlugin
             try
             {
                 if (ThisAlphaState == null)
-                    ThisAlphaState = new AlphaComState(AlphaComStateStorages.Memory);
+                    ThisAlphaState = new AlphaComState(AlphaComStateStorages.IN_MEMORY);
                 var d = connectionTracker;
-                var client = new AlphaNetClient(d.LoginDetails.IPAddress, d.LoginDetails.IPPort, AlphaComConnctionType.Login) { VerboseLevel = VerboseLevel.Debug };
+                var client = new AlphaNetClient(d.LoginDetails.IPAddress, d.LoginDetails.Port, AlphaComConnectionType.Login) { VerboseLevel = VerboseLevel.Debug };
                 connectionTracker.Client = client;
 
 
@@ -955,7 +956,7 @@ namespace SyririxPlugin
                     FormatAndSendCommand(d,
                         (client) =>
                         {
-                            client.SendAlphaCommand(string.Format("CB{0}{1}", c1.CalledStation,
+                            client.SendAlphaCommand(string.Format("CB{0}{1}", c1.StationFrom,
                                 deviceInfo.GetDeviceAddress()));
                         });
 
@@ -970,7 +971,7 @@ namespace SyririxPlugin
                         (client) =>
                         {
                             client.SendAlphaCommand(string.Format("CC{0}{1}", deviceInfo.GetDeviceAddress(),
-                                c2.CallingStation));
+                                c2.StationTo));
                         });
 
                     break;
@@ -982,7 +983,7 @@ namespace SyririxPlugin
                     FormatAndSendCommand(d,
                         (client) =>
                         {
-                            var result4 = client.SendAlphaCommand(string.Format("FP{0}-PRG-G{1};#", c3.Program, c3.UserPassword));
+                            var result4 = client.SendAlphaCommand(string.Format("FP{0}-PRG-G{1};#", c3.StationFrom, c3.StationTo));
                         });
 
 
@@ -995,7 +996,7 @@ namespace SyririxPlugin
                     FormatAndSendCommand(d,
                         (client) =>
                         {
-                            var result5 = client.SendAlphaCommand(string.Format("FM{0}ZM{1}{2}", deviceInfo.GetDeviceAddress(), c4.IPStationOutput, c4.Active));
+                            var result5 = client.SendAlphaCommand(string.Format("FM{0}ZM{1}{2}", deviceInfo.GetDeviceAddress(), c4.OutputNumber, c4.State));
                         });
 
 
@@ -1019,7 +1020,7 @@ namespace SyririxPlugin
                     FormatAndSendCommand(d,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("FJ{0}{1}", c6.SimulateLongMPress ? "1" : "0", deviceInfo.GetDeviceAddress()));
+                            var result = client.SendAlphaCommand(string.Format("FJ{0}{1}", c6.Press ? "1" : "0", deviceInfo.GetDeviceAddress()));
                         });
                     
                     
@@ -1032,7 +1033,7 @@ namespace SyririxPlugin
                     FormatAndSendCommand(d,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("FK{0}{1}", deviceInfo.GetDeviceAddress(), c7.DestinationNumber));
+                            var result = client.SendAlphaCommand(string.Format("FK{0}{1}", deviceInfo.GetDeviceAddress(), c7.Digits));
                         });
 
                     break;
@@ -1043,7 +1044,7 @@ namespace SyririxPlugin
                     FormatAndSendCommand(d,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("FL{0}{1}", deviceInfo.GetDeviceAddress(), c8.DestinationNumber));
+                            var result = client.SendAlphaCommand(string.Format("FL{0}{1}", deviceInfo.GetDeviceAddress(), c8.Digits));
                         });
 
                     break;
@@ -1055,7 +1056,7 @@ namespace SyririxPlugin
                     FormatAndSendCommand(d,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("CS{0}{1}{2}{3}{4}{5}{6}", c9.SystemNumber, c9.SenderStationNumber, c9.Parameter1, c9.Parameter2, c9.Parameter3, c9.Parameter4, c9.Parameter5));
+                            var result = client.SendAlphaCommand(string.Format("CS{0}{1}{2}{3}{4}{5}{6}", c9.Node, c9.DirNo1, c9.Par1, c9.Par2, c9.Par3, c9.Par4, c9.Par5));
                         });
 
                     break;
@@ -1070,7 +1071,7 @@ namespace SyririxPlugin
                     FormatAndSendCommand(d,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("CV{0}{1}{2}{3}", length.ToString("X"), c10.SystemNumber, c10.SenderStationNumber, c10.CustomString));
+                            var result = client.SendAlphaCommand(string.Format("CV{0}{1}{2}{3}", length.ToString("X"), c10.Node, IntegrationSerializeHelper.DeserializeItem<IntercomConnectionDetails>(d.GetDeviceSettings()).MasterStationDirectoryNumber, c10.CustomString));
                         });
 
                     break;                    
@@ -1098,7 +1099,7 @@ namespace SyririxPlugin
             }
             else
             {
-                client = new AlphaNetClient(loginDetails.IPAddress, loginDetails.IPPort) { VerboseLevel = VerboseLevel.Debug };
+                client = new AlphaNetClient(loginDetails.IPAddress, loginDetails.Port) { VerboseLevel = VerboseLevel.Debug };
             }
 
             if (!client.IsConnected)
@@ -1142,7 +1143,7 @@ namespace SyririxPlugin
             FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
-                    var result = client.SendAlphaCommand(String.Format("CB{0}{1}", loginDetails.OriginatingStation,
+                    var result = client.SendAlphaCommand(String.Format("CB{0}{1}", loginDetails.MasterStationDirectoryNumber,
                         device.GetDeviceAddress()));
                 });
 
@@ -1159,7 +1160,7 @@ namespace SyririxPlugin
             FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
-                    var result = client.SendAlphaCommand(String.Format("CB{0}{1}", loginDetails.OriginatingStation,
+                    var result = client.SendAlphaCommand(String.Format("CB{0}{1}", loginDetails.MasterStationDirectoryNumber,
                         device.GetDeviceAddress()));
                 });
 
@@ -1206,20 +1207,20 @@ namespace SyririxPlugin
             if (device.GetDeviceType() != DeviceType.SyririxIDialogStation)
                 return false;
 
-            FormatAndSendCommand(device,
+            FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
                     client.SendAlphaCommand(String.Format("FG{0}{1}", device.GetDeviceAddress(), forwardTo));
                 });
 
 
-            FormatAndSendCommand(device,
+            FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
                     client.SendAlphaCommand(String.Format("FJ{0}{1}", "1", device.GetDeviceAddress()));
                 });
 
-            FormatAndSendCommand(device,
+            FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
                     client.SendAlphaCommand(String.Format("FJ{0}{1}", "0", device.GetDeviceAddress()));
@@ -1236,19 +1237,19 @@ namespace SyririxPlugin
 
 
             // The FH request is followed by a simulated press and release, just as in ForwardCall.
-            FormatAndSendCommand(device,
+            FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
-                    client.SendAlphaCommand(String.Format("FH{0}{1}{2}0", loginDetails.OriginatingStation, loginDetails.MonitorMode, device.GetDeviceAddress()));
+                    client.SendAlphaCommand(String.Format("FH{0}{1}{2}0", loginDetails.MasterStationDirectoryNumber, loginDetails.SilentMonitorCustomEventNumber, device.GetDeviceAddress()));
                 });
 
-            FormatAndSendCommand(device,
+            FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
                     client.SendAlphaCommand(String.Format("FJ{0}{1}", "1", device.GetDeviceAddress()));
                 });
 
-            FormatAndSendCommand(device,
+            FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
                     client.SendAlphaCommand(String.Format("FJ{0}{1}", "0", device.GetDeviceAddress()));
