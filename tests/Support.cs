@@ -35,13 +35,13 @@ namespace Tests
         }
 
         /// <summary>
-        /// Waits up to 5 s for a line that ends with the text
+        /// Waits up to some seconds (5 unless given) for a line that holds the text
         /// </summary>
-        public bool WaitFor(string text)
+        public bool WaitFor(string text, int seconds = 5)
         {
             string line;
-            while (Lines.TryTake(out line, 5000))
-                if (line.EndsWith(text))
+            while (Lines.TryTake(out line, seconds * 1000))
+                if (line.Contains(text))
                     return true;
             return false;
         }

@@ -180,7 +180,8 @@ namespace Syririx.AlphaCom.AlphaNet.Client
 
         static void Raise(Action handler)
         {
-            Raise<object>(h => handler(), null);
+            if (handler != null)
+                Raise<object>(h => handler(), null);
         }
 
         static void Raise<T>(Action<T> handler, T arg)
