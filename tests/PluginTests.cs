@@ -118,6 +118,7 @@ namespace Tests
             Guid master = Station("101").GetId(), door = Station("102").GetId(), gate = Station("103").GetId();
             _plugin.BeginPersistedConnection(_device);
             Expect("state " + _device.GetId() + " Connected ");
+            Assert.True(_exchangeOutput.WaitFor("] $LOGIN"));
 
             _exchange.Execute("busy 102");
             Expect("state " + door + " Busy Busy");
@@ -163,6 +164,7 @@ namespace Tests
             Discover();
             _plugin.BeginPersistedConnection(_device);
             Expect("state " + _device.GetId() + " Connected ");
+            Assert.True(_exchangeOutput.WaitFor("] $LOGIN"));
             _exchange.Execute("drop");
             Expect("state " + _device.GetId() + " Disconnected ");
             Assert.True(_host.Calls.WaitFor("event Syririx, connection could not be started. End of programming, Name: "));

@@ -100,8 +100,8 @@ namespace Exchange
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    Output.WriteLine("[link {0}] {1}", link.Number, line);
                     Answer(link, line.Trim());
+                    Output.WriteLine("[link {0}] {1}", link.Number, line);
                 }
             }
             catch (Exception)
