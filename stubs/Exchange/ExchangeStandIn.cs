@@ -120,7 +120,7 @@ namespace Exchange
                 if (command == "$LOGIN")
                     link.LoggedIn = true;
                 if (command == "$LOGIN" || command == "$GDI")
-                    Send(link, Message(DeviceInfoId, 0, U1(1) + U1(1) + U1(0) + U1(0) + Text16("Exchange stand-in")));
+                    Send(link, Message(DeviceInfoId, 0, U1(1) + U1(1) + U1(0) + U1(0) + Text16("Exchange node 1")));
                 else if (gss == "$GSS" && (gss == command || Convert.ToInt32(command.Substring(1, command.IndexOf(' ') - 1), 16) == Node))
                 {
                     for (int i = 0; i < _stations.Count; i++)

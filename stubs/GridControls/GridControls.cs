@@ -78,16 +78,32 @@ namespace DevExpress.XtraVerticalGrid
             set
             {
                 if (_grid != null)
+                {
                     _grid.SelectedGridItemChanged -= Grid_SelectedGridItemChanged;
+                    _grid.SelectedObjectsChanged -= Grid_SelectedObjectsChanged;
+                }
                 _grid = value;
                 if (_grid != null)
+                {
                     _grid.SelectedGridItemChanged += Grid_SelectedGridItemChanged;
+                    _grid.SelectedObjectsChanged += Grid_SelectedObjectsChanged;
+                }
             }
         }
 
         void Grid_SelectedGridItemChanged(object sender, SelectedGridItemChangedEventArgs e)
         {
-            PropertyDescriptor descriptor = e.NewSelection == null ? null : e.NewSelection.PropertyDescriptor;
+            ShowDescription(e.NewSelection);
+        }
+
+        void Grid_SelectedObjectsChanged(object sender, System.EventArgs e)
+        {
+            ShowDescription(_grid.SelectedGridItem);
+        }
+
+        void ShowDescription(GridItem row)
+        {
+            PropertyDescriptor descriptor = row == null ? null : row.PropertyDescriptor;
             Text = descriptor == null ? "" : descriptor.Description;
         }
     }
