@@ -146,6 +146,9 @@ namespace Tests
             _exchange.Execute("mail 101 - note");
             Expect("queue " + _device.GetId() + " add Normal 100002 1:101-> note");
 
+            // The host hears of an entry before the plug-in stores it; the next event is handled after that.
+            _exchange.Execute("string stored");
+            Expect("event Received CustomString: stored");
             _plugin.RequestCurrentCallQueue(_device);
             Expect("queue " + _device.GetId() + " add CallRequest 100001 1:101->1:102 call me");
             Expect("queue " + _device.GetId() + " add Normal 100002 1:101-> note");
