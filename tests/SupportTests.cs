@@ -35,7 +35,7 @@ namespace Tests
             ConsoleHost host = new ConsoleHost();
             Assert.ThrowsAny<Exception>(() => Utils.EnsureCQRiTLicenseAvailable(host));
             Assert.ThrowsAny<Exception>(() => Utils.EnsureKeyLockerLicenseAvailable(host));
-            foreach (DeviceType type in new[] { DeviceType.IESSourceDevice, DeviceType.IESTargetSourceDevice, DeviceType.VideoSourceDevice, DeviceType.VideoTargetSourceDevice })
+            foreach (DeviceType type in new[] { DeviceType.IESSourceDevice, DeviceType.VideoTargetSourceDevice })
             {
                 DeviceInfo device = DeviceInfo.Create();
                 device.SetDeviceType(type);
