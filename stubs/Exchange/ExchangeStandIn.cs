@@ -151,8 +151,9 @@ namespace Exchange
                     {
                         case "busy":
                         case "free":
-                            Find(w[1]).State = w[0] == "busy" ? Find(w[1]).State | 1 : Find(w[1]).State & ~1u;
-                            return Push(w[0] == "busy" ? StationBusyId : StationFreeId, Ref(Find(w[1]).DirNo));
+                            Station station = Find(w[1]);
+                            station.State = w[0] == "busy" ? station.State | 1 : station.State & ~1u;
+                            return Push(w[0] == "busy" ? StationBusyId : StationFreeId, Ref(station.DirNo));
                         case "connect":
                             ushort newRef = _nextRef++;
                             _connections[w[1] + " " + w[2]] = newRef;
@@ -174,8 +175,10 @@ namespace Exchange
                             _mails.Add(m);
                             return Push(QElementAddedId, MailBody(m)) + ", tag " + m.Tag;
                         case "unmail":
-                            _mails.RemoveAll(x => x.To == Find(w[1]).DirNo && x.Tag == ushort.Parse(w[2]));
-                            return Push(QElementRemovedId, Ref(Find(w[1]).DirNo) + U2(ushort.Parse(w[2])));
+                            string to = Find(w[1]).DirNo;
+                            ushort tag = ushort.Parse(w[2]);
+                            _mails.RemoveAll(x => x.To == to && x.Tag == tag);
+                            return Push(QElementRemovedId, Ref(to) + U2(tag));
                         case "param":
                             return Push(CustomParameterId, Ref(Find(w[1]).DirNo) + Ref(Find(w[2]).DirNo)
                                 + string.Concat(w.Skip(3).Take(5).Select(p => U2(ushort.Parse(p)))));

@@ -13,7 +13,6 @@ namespace Syririx.AlphaCom.AlphaNet.Messages
         byte _mailPri;
         DateTime _timeStamp;
         string _mailText;
-        int _uniqueMailID;
 
         public NetObjRef ReceivingStation
         {
@@ -59,8 +58,7 @@ namespace Syririx.AlphaCom.AlphaNet.Messages
         /// </summary>
         public int UniqueMailID
         {
-            get { return _uniqueMailID; }
-            set { _uniqueMailID = value; }
+            get { return _receivingStation.Node * 100000 + _mailTag; }
         }
 
         public bool IsCallRequest()
@@ -95,7 +93,6 @@ namespace Syririx.AlphaCom.AlphaNet.Messages
             _mailPri = ParseUINT1();
             _timeStamp = ParseClock();
             _mailText = ParseText16();
-            _uniqueMailID = _receivingStation.Node * 100000 + _mailTag;
             return true;
         }
 
