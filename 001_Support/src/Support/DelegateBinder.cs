@@ -73,7 +73,7 @@ namespace Support
 							{
 								for (int i = 4; i < num; i++)
 								{
-									ilgenerator.Emit(OpCodes.Ldarg_S, i);
+									ilgenerator.Emit(OpCodes.Ldarg_S, (byte)i);
 								}
 							}
 							ilgenerator.Emit(fieldInfo.IsFamilyOrAssembly ? OpCodes.Callvirt : OpCodes.Call, methodInfo);
