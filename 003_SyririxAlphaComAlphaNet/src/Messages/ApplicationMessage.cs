@@ -288,7 +288,7 @@ namespace Syririx.AlphaCom.AlphaNet.Messages
                 case 100:
                     break;
                 default:
-                    ref1.Format = 15;
+                    format = 15;
                     break;
             }
 

@@ -97,7 +97,7 @@ namespace Syririx.AlphaCom.AlphaNet.Messages
                 }
                 output += "\t</STATION_B>\r\n";
                 output += String.Format("\t<TIME>{0}</TIME>\r\n", RejectTime);
-                output += String.Format("<REF>{0}</REF>", ConnectionRef);
+                output += String.Format("\t<REF>{0}</REF>\r\n", ConnectionRef);
                 output += "</ALPHAMSG>\r\n";
             }
             else if (PrintFormat == MessagePrintFormat.Detailed)

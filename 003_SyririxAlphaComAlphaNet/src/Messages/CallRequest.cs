@@ -207,8 +207,8 @@ namespace Syririx.AlphaCom.AlphaNet.Messages
         /// <returns></returns>
         public CallRequest GetObjectCopy()
         {
-            // Only the fields set below and PrintFormat are carried over. RequestRemoved and the
-            // base fields such as source, destination and message text are not copied.
+            // Only the fields set below and PrintFormat are carried over. The base fields such as
+            // source, destination and message text are not copied.
             CallRequest msg = new CallRequest(this.PrintFormat);
 
             msg.MailTag = this.MailTag;
@@ -218,6 +218,7 @@ namespace Syririx.AlphaCom.AlphaNet.Messages
             msg.SendingStation = this.SendingStation;
             msg.TimeStamp = this.TimeStamp;
             msg.UniqueCallRequestID = this.UniqueCallRequestID;
+            msg.RequestRemoved = this.RequestRemoved;
 
             return msg;
         }
