@@ -209,11 +209,13 @@ namespace Tests
             Sends(() => _plugin.AnswerCall(door, null), "CB1011:102");
             Sends(() => _plugin.EndCall(door, null), "CD1:102");
             Sends(() => _plugin.HoldCall(_device, null), "CFexchange");
+            Sends(() => _plugin.HoldCall(door, null), "CF1:102");
             Sends(() => _plugin.ForwardCall(door, "103", null), "FG1:102103", "FJ11:102", "FJ01:102");
             Sends(() => _plugin.MonitorIntercomPoint(door), "FH10195351:1020", "FJ11:102", "FJ01:102");
             Sends(() => _plugin.UnlockAssociatedDoor(door), "FF1:102");
             Sends(() => _plugin.LockAssociatedDoor(door), "FE1:102");
             Sends(() => _plugin.SimulatePTTButtonPress(_device, false), "FJ0exchange");
+            Sends(() => _plugin.SimulatePTTButtonPress(door, true), "FJ11:102");
             Assert.False(_plugin.InitialiseCall(_device));
             Assert.False(_plugin.UnlockAssociatedDoor(_device));
         }

@@ -180,7 +180,9 @@ namespace SyririxPlugin
         {
             // This takes a snapshot with ToList so that removing reconnected entries inside the
             // loop does not break the enumeration.
-            var allActive = EndOfProgrammingList.ToList();
+            List<PersistedConnection> allActive;
+            lock (monitor)
+                allActive = EndOfProgrammingList.ToList();
             foreach (var x in allActive)
             {
                 // Each retry builds a new AlphaNetClient through RestoreConnectionTracker. On
@@ -763,6 +765,9 @@ namespace SyririxPlugin
             {
                 HostInterface.LogMessage(LoggingLevel.Normal, string.Format("Syririx plugin : Exception {0}", ex.Message));
                 HostInterface.ReportDeviceState(connectionTracker.Id, DeviceState.Disconnected, ex.Message);
+                // The client that failed is stopped, so the next retry does not leave it behind.
+                if (connectionTracker.Client != null)
+                    connectionTracker.Client.StopListen();
             }
 
             return result;
@@ -1104,6 +1109,7 @@ namespace SyririxPlugin
 
             if (!client.IsConnected)
             {
+                client.OnTCPConnectionUp -= client_OnTCPConnectionUp1;
                 client.OnTCPConnectionUp += client_OnTCPConnectionUp1;
                 client.StartListening();
                 client.StartMonitorThread();
@@ -1113,13 +1119,20 @@ namespace SyririxPlugin
                 bool connected = ConnectAr.WaitOne(10000);
             }
 
-            if (!client.IsConnected)
-                throw new Exception("Failed to connect.");
+            try
+            {
+                if (!client.IsConnected)
+                    throw new Exception("Failed to connect.");
 
-            sendCommand(client);
-            // Only a temporary client is stopped here; a persisted one stays listening.
-            if (connectionTracker == null)
-                client.StopListen();
+                sendCommand(client);
+            }
+            finally
+            {
+                // Only a temporary client is stopped here, also when it failed; a persisted one
+                // stays listening.
+                if (connectionTracker == null)
+                    client.StopListen();
+            }
         }
         void client_OnTCPConnectionUp1(int obj)
         {
@@ -1191,7 +1204,7 @@ namespace SyririxPlugin
             FormatAndSendCommand(stationDevice,
                 (client) =>
                 {
-                    client.SendAlphaCommand(String.Format("CF{0}", stationDevice.GetDeviceAddress()));
+                    client.SendAlphaCommand(String.Format("CF{0}", device.GetDeviceAddress()));
                 });
 
             return true;
@@ -1294,13 +1307,13 @@ namespace SyririxPlugin
 
 
             // A station is routed through its parent, as in HoldCall, and the address placed in FJ
-            // is taken from the routed device.
+            // is the device's own.
             DeviceInfo stationDevice = device.GetDeviceType() == DeviceType.SyririxIDialogStation ? device.GetParent() : device;
 
             FormatAndSendCommand(stationDevice,
                 (client) =>
                 {
-                    client.SendAlphaCommand(String.Format("FJ{0}{1}", state ? "1" : "0", stationDevice.GetDeviceAddress()));
+                    client.SendAlphaCommand(String.Format("FJ{0}{1}", state ? "1" : "0", device.GetDeviceAddress()));
                 });
 
             return true;
