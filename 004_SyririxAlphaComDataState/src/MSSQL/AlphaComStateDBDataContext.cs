@@ -59,8 +59,8 @@ namespace Syririx.AlphaCom.Data.State.MSSQL
                 ac.HandleState = 0;
                 ac.LicensedStations = 0;
                 this.AlphaComNodes.InsertOnSubmit(ac);
-                // If SubmitChanges throws, the insert stays pending in this context and is sent
-                // again with the next SubmitChanges on it.
+                // If SubmitChanges throws, the insert is taken back, so it is not sent again with
+                // the next SubmitChanges on this context.
                 try
                 {
                     this.SubmitChanges();
@@ -68,6 +68,7 @@ namespace Syririx.AlphaCom.Data.State.MSSQL
                 }
                 catch (Exception Ex)
                 {
+                    this.AlphaComNodes.DeleteOnSubmit(ac);
                     Console.WriteLine("ST DB Add Exeption: " + Ex.Message);
                     result = false;
                 }
@@ -172,7 +173,7 @@ namespace Syririx.AlphaCom.Data.State.MSSQL
             s.Text = st.DisplayText;
             s.LineState = st.LineState;
             // StateBitmap and RciBitmap are narrowed to short for storage; GetStationState casts
-            // them back to uint and ushort.
+            // them back through ushort, so bits above 15 are not kept.
             s.StateBitMap = (short)st.StateBitmap;
             s.UDPBitMap = st.UdpBitmap;
             s.RCIBitMap = (short)st.RciBitmap;
@@ -187,6 +188,7 @@ namespace Syririx.AlphaCom.Data.State.MSSQL
             }
             catch (Exception Ex)
             {
+                this.Stations.DeleteOnSubmit(s);
                 Console.WriteLine("ST DB Add Exeption: " + Ex.Message);
                 result = 0;
             }
@@ -234,11 +236,14 @@ namespace Syririx.AlphaCom.Data.State.MSSQL
         {
             Station station = this.Stations.Where(s => s.StationID == stationID).FirstOrDefault();
            
+            // As in the in-memory store, an unknown station gives null.
+            if (station == null)
+                return null;
             StationState tempSt = new StationState();
             tempSt.DirectoryNumber = new NetObjRef(station.NodeNumber, station.DirectoryNumber);
             tempSt.DisplayText = station.Text;
             tempSt.LineState = station.LineState;
-            tempSt.StateBitmap = (uint)station.StateBitMap;
+            tempSt.StateBitmap = (uint)(ushort)station.StateBitMap;
             tempSt.UdpBitmap = station.UDPBitMap;
             tempSt.RciBitmap = (ushort)station.RCIBitMap;
 
@@ -329,6 +334,7 @@ namespace Syririx.AlphaCom.Data.State.MSSQL
                 catch (Exception Ex)
                 {
                     returnResult = 0;
+                    this.Connections.DeleteOnSubmit(conn);
                     Console.WriteLine("CONN DB Add Exeption: " + Ex.Message);
                 }
 
@@ -432,6 +438,7 @@ namespace Syririx.AlphaCom.Data.State.MSSQL
                 }
                 catch (Exception Ex)
                 {
+                    this.CallRequests.DeleteOnSubmit(crDB);
                     Console.WriteLine("CR DB Add Exeption: " + Ex.Message);
                     result = false;
                 }
