@@ -767,7 +767,7 @@ namespace SyririxPlugin
                 HostInterface.ReportDeviceState(connectionTracker.Id, DeviceState.Disconnected, ex.Message);
                 // The client that failed is stopped, so the next retry does not leave it behind.
                 if (connectionTracker.Client != null)
-                    connectionTracker.Client.StopListen();
+                    RemoveConnectionTracker(connectionTracker);
             }
 
             return result;
