@@ -115,7 +115,7 @@ namespace SyririxPlugin
             client.BroadCastGetDevicInfo();
             // Discovery waits up to 10 s for the full station list and then continues either way,
             // using whatever states have arrived.
-            bool connected = ChildAr.WaitOne(10000);
+            ChildAr.WaitOne(10000);
 
             var stationList = ThisAlphaState.GetStationListMathcingDisplayText("");
             foreach (var x in stationList)
@@ -146,7 +146,7 @@ namespace SyririxPlugin
 
         void client_OnAllStationsAdded()
         {
-            bool result = ChildAr.Set();
+            ChildAr.Set();
         }
 
 
@@ -206,7 +206,7 @@ namespace SyririxPlugin
 
         static void client_OnTCPConnectionUp(int connNo)
         {
-            bool result = connectedEvent.Set();
+            connectedEvent.Set();
         }
 
         static void client_OnTCPConnectionDown(string alphaTreeNumber)
@@ -513,14 +513,14 @@ namespace SyririxPlugin
         {
             // For a removed element, the receiving station is the one whose queue entry goes away.
             // Its state is reported again from IsStationOK.
-            var sendingStation = ThisAlphaState.GetStationState(queueRemovedMessage.ReceivingStation);
-            if (sendingStation == null)
+            var receivingStation = ThisAlphaState.GetStationState(queueRemovedMessage.ReceivingStation);
+            if (receivingStation == null)
                 return;
 
             Guid connId;
-            if (Nodes.TryGetValue(sendingStation.DirectoryNumber.GetNodeDirNoString(), out connId))
+            if (Nodes.TryGetValue(receivingStation.DirectoryNumber.GetNodeDirNoString(), out connId))
             {
-                if (sendingStation.IsStationOK())
+                if (receivingStation.IsStationOK())
                 {
                     HostInterface.ReportDeviceState(connId, DeviceState.Connected, "Available");
                 }
@@ -530,7 +530,7 @@ namespace SyririxPlugin
                 }
             }
 
-            ProcessQueueElement(sendingStation, null, queueRemovedMessage.UniqueMailID, "", QueueType.Normal,true);
+            ProcessQueueElement(receivingStation, null, queueRemovedMessage.UniqueMailID, "", QueueType.Normal,true);
         }
         static void client_OnCustomParameter(CustomParameter customParameter)
         {
@@ -645,7 +645,7 @@ namespace SyririxPlugin
             IntercomInterface.RefreshIntercomQueue(id, new List<IntercomQueueElement> { queueItem });
             if (removeEntry)
             {
-                var res = conn.CurrentCallQueue.Remove(connectionId);
+                conn.CurrentCallQueue.Remove(connectionId);
             }
             else
             {
@@ -699,8 +699,7 @@ namespace SyririxPlugin
             {
                 if (ThisAlphaState == null)
                     ThisAlphaState = new AlphaComState(AlphaComStateStorages.IN_MEMORY);
-                var d = connectionTracker;
-                var client = new AlphaNetClient(d.LoginDetails.IPAddress, d.LoginDetails.Port, AlphaComConnectionType.Login) { VerboseLevel = VerboseLevel.Debug };
+                var client = new AlphaNetClient(connectionTracker.LoginDetails.IPAddress, connectionTracker.LoginDetails.Port, AlphaComConnectionType.Login) { VerboseLevel = VerboseLevel.Debug };
                 connectionTracker.Client = client;
 
 
@@ -747,7 +746,7 @@ namespace SyririxPlugin
                 // connectedEvent is one static event shared by every persisted client, so a
                 // connection coming up on any client can end this wait early. The IsConnected
                 // check below is what decides success, not the wait result.
-                bool connected = connectedEvent.WaitOne(10000);
+                connectedEvent.WaitOne(10000);
 
 
                 // Throwing sends control to the catch, which reports the device Disconnected and
@@ -833,7 +832,7 @@ namespace SyririxPlugin
 
             // This arms the retry timer: first attempt after 10 s, then every 60 s. An empty list
             // on a tick does nothing.
-            bool result = endOfPrgramTimer.Change(10000, 60000);
+            endOfPrgramTimer.Change(10000, 60000);
         }
 
         class PersistedConnection
@@ -926,7 +925,7 @@ namespace SyririxPlugin
             }
             else if (commandId == 6)
             {
-                return cmd as SyririxSimulateMKeyPressCommandData ?? new SyririxSimulateMKeyPressCommandData(); ;
+                return cmd as SyririxSimulateMKeyPressCommandData ?? new SyririxSimulateMKeyPressCommandData();
             }
             else if (commandId == 7 || commandId == 8)
             {
@@ -947,7 +946,7 @@ namespace SyririxPlugin
         {
             // Commands aimed at a station go through the parent exchange's connection and
             // settings. The station's own address is still used inside the command text.
-            DeviceInfo d = deviceInfo.GetDeviceType() == DeviceType.SyririxIDialogStation ? deviceInfo.GetParent() : deviceInfo;
+            DeviceInfo exchangeDevice = deviceInfo.GetDeviceType() == DeviceType.SyririxIDialogStation ? deviceInfo.GetParent() : deviceInfo;
 
 
             BaseCommand command = IntegrationSerializeHelper.DeserializeItem<BaseCommand>(serializedCommandData);
@@ -958,7 +957,7 @@ namespace SyririxPlugin
                     if (c1 == null)
                         return false;
 
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
                             client.SendAlphaCommand(string.Format("CB{0}{1}", c1.StationFrom,
@@ -972,7 +971,7 @@ namespace SyririxPlugin
                     if (c2 == null)
                         return false;
 
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
                             client.SendAlphaCommand(string.Format("CC{0}{1}", deviceInfo.GetDeviceAddress(),
@@ -985,10 +984,10 @@ namespace SyririxPlugin
                     if (c3 == null)
                         return false;
 
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
-                            var result4 = client.SendAlphaCommand(string.Format("FP{0}-PRG-G{1};#", c3.StationFrom, c3.StationTo));
+                            client.SendAlphaCommand(string.Format("FP{0}-PRG-G{1};#", c3.StationFrom, c3.StationTo));
                         });
 
 
@@ -998,10 +997,10 @@ namespace SyririxPlugin
                     if (c4 == null)
                         return false;
 
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
-                            var result5 = client.SendAlphaCommand(string.Format("FM{0}ZM{1}{2}", deviceInfo.GetDeviceAddress(), c4.OutputNumber, c4.State));
+                            client.SendAlphaCommand(string.Format("FM{0}ZM{1}{2}", deviceInfo.GetDeviceAddress(), c4.OutputNumber, c4.State));
                         });
 
 
@@ -1009,10 +1008,10 @@ namespace SyririxPlugin
                 // This command needs no command data, so it runs even when deserialization gives
                 // nothing.
                 case 5:
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
-                            var result5 = client.SendAlphaCommand(string.Format("CD{0}", deviceInfo.GetDeviceAddress()));
+                            client.SendAlphaCommand(string.Format("CD{0}", deviceInfo.GetDeviceAddress()));
                         });
 
 
@@ -1022,10 +1021,10 @@ namespace SyririxPlugin
                     if (c6 == null)
                         return false;
 
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("FJ{0}{1}", c6.Press ? "1" : "0", deviceInfo.GetDeviceAddress()));
+                            client.SendAlphaCommand(string.Format("FJ{0}{1}", c6.Press ? "1" : "0", deviceInfo.GetDeviceAddress()));
                         });
                     
                     
@@ -1035,10 +1034,10 @@ namespace SyririxPlugin
                     if (c7 == null)
                         return false;
 
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("FK{0}{1}", deviceInfo.GetDeviceAddress(), c7.Digits));
+                            client.SendAlphaCommand(string.Format("FK{0}{1}", deviceInfo.GetDeviceAddress(), c7.Digits));
                         });
 
                     break;
@@ -1046,10 +1045,10 @@ namespace SyririxPlugin
                     var c8 = command as SyririxDialCommandData;
                     if (c8 == null)
                         return false;
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("FL{0}{1}", deviceInfo.GetDeviceAddress(), c8.Digits));
+                            client.SendAlphaCommand(string.Format("FL{0}{1}", deviceInfo.GetDeviceAddress(), c8.Digits));
                         });
 
                     break;
@@ -1058,10 +1057,10 @@ namespace SyririxPlugin
                     if (c9 == null)
                         return false;
 
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("CS{0}{1}{2}{3}{4}{5}{6}", c9.Node, c9.DirNo1, c9.Par1, c9.Par2, c9.Par3, c9.Par4, c9.Par5));
+                            client.SendAlphaCommand(string.Format("CS{0}{1}{2}{3}{4}{5}{6}", c9.Node, c9.DirNo1, c9.Par1, c9.Par2, c9.Par3, c9.Par4, c9.Par5));
                         });
 
                     break;
@@ -1073,10 +1072,10 @@ namespace SyririxPlugin
                     // "ABC" gives 6, which is sent as "6", and a 20-character string gives 23,
                     // sent as "17". The byte cast is unchecked, so lengths above 252 wrap around.
                     var length = (byte )(c10.CustomString.Length + 3);
-                    FormatAndSendCommand(d,
+                    FormatAndSendCommand(exchangeDevice,
                         (client) =>
                         {
-                            var result = client.SendAlphaCommand(string.Format("CV{0}{1}{2}{3}", length.ToString("X"), c10.Node, IntegrationSerializeHelper.DeserializeItem<IntercomConnectionDetails>(d.GetDeviceSettings()).MasterStationDirectoryNumber, c10.CustomString));
+                            client.SendAlphaCommand(string.Format("CV{0}{1}{2}{3}", length.ToString("X"), c10.Node, IntegrationSerializeHelper.DeserializeItem<IntercomConnectionDetails>(exchangeDevice.GetDeviceSettings()).MasterStationDirectoryNumber, c10.CustomString));
                         });
 
                     break;                    
@@ -1109,14 +1108,14 @@ namespace SyririxPlugin
 
             if (!client.IsConnected)
             {
-                client.OnTCPConnectionUp -= client_OnTCPConnectionUp1;
-                client.OnTCPConnectionUp += client_OnTCPConnectionUp1;
+                client.OnTCPConnectionUp -= commandClient_OnTCPConnectionUp;
+                client.OnTCPConnectionUp += commandClient_OnTCPConnectionUp;
                 client.StartListening();
                 client.StartMonitorThread();
                 
                 // ConnectAr belongs to the instance and is separate from the static connectedEvent
                 // used by persisted connections.
-                bool connected = ConnectAr.WaitOne(10000);
+                ConnectAr.WaitOne(10000);
             }
 
             try
@@ -1134,9 +1133,9 @@ namespace SyririxPlugin
                     client.StopListen();
             }
         }
-        void client_OnTCPConnectionUp1(int obj)
+        void commandClient_OnTCPConnectionUp(int connNo)
         {
-            var result = ConnectAr.Set();
+            ConnectAr.Set();
         }
 
 
@@ -1156,7 +1155,7 @@ namespace SyririxPlugin
             FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
-                    var result = client.SendAlphaCommand(String.Format("CB{0}{1}", loginDetails.MasterStationDirectoryNumber,
+                    client.SendAlphaCommand(String.Format("CB{0}{1}", loginDetails.MasterStationDirectoryNumber,
                         device.GetDeviceAddress()));
                 });
 
@@ -1173,7 +1172,7 @@ namespace SyririxPlugin
             FormatAndSendCommand(device.GetParent(),
                 (client) =>
                 {
-                    var result = client.SendAlphaCommand(String.Format("CB{0}{1}", loginDetails.MasterStationDirectoryNumber,
+                    client.SendAlphaCommand(String.Format("CB{0}{1}", loginDetails.MasterStationDirectoryNumber,
                         device.GetDeviceAddress()));
                 });
 
@@ -1199,9 +1198,9 @@ namespace SyririxPlugin
             if (device.GetDeviceType() != DeviceType.SyririxIDialogStation && 
                 device.GetDeviceType() != DeviceType.SyririxIDialog)
                 return false;
-            DeviceInfo stationDevice = device.GetDeviceType() == DeviceType.SyririxIDialogStation ? device.GetParent() : device;
+            DeviceInfo exchangeDevice = device.GetDeviceType() == DeviceType.SyririxIDialogStation ? device.GetParent() : device;
 
-            FormatAndSendCommand(stationDevice,
+            FormatAndSendCommand(exchangeDevice,
                 (client) =>
                 {
                     client.SendAlphaCommand(String.Format("CF{0}", device.GetDeviceAddress()));
@@ -1308,9 +1307,9 @@ namespace SyririxPlugin
 
             // A station is routed through its parent, as in HoldCall, and the address placed in FJ
             // is the device's own.
-            DeviceInfo stationDevice = device.GetDeviceType() == DeviceType.SyririxIDialogStation ? device.GetParent() : device;
+            DeviceInfo exchangeDevice = device.GetDeviceType() == DeviceType.SyririxIDialogStation ? device.GetParent() : device;
 
-            FormatAndSendCommand(stationDevice,
+            FormatAndSendCommand(exchangeDevice,
                 (client) =>
                 {
                     client.SendAlphaCommand(String.Format("FJ{0}{1}", state ? "1" : "0", device.GetDeviceAddress()));
