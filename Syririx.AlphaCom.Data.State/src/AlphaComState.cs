@@ -397,10 +397,10 @@ namespace Syririx.AlphaCom.Data.State
 
         public bool IsInCallRequests(QElementRemoved qer)
         {
-            // The in-memory store is keyed by the mail id cast to int, while the database receives
-            // the whole message.
+            // The in-memory store is keyed by the mail id, while the database receives the whole
+            // message.
             if (_acsInMemory != null)
-                return _acsInMemory.IsInCallRequests((int)qer.UniqueMailID);
+                return _acsInMemory.IsInCallRequests(qer.UniqueMailID);
             else if (ascMSSQLExists)
             {
                 using (AlphaComStateDBDataContext ascDB = new AlphaComStateDBDataContext())

@@ -481,7 +481,7 @@ namespace Syririx.AlphaCom.AlphaNet.Messages
         public UInt16 GetSourceNode()
         {
             // The high byte is the node, e.g. source 0x0512 gives 5.
-            return (UInt16)((this.MessageSource & 0xFF00) >> (int)8);
+            return (UInt16)((this.MessageSource & 0xFF00) >> 8);
         }
 
         public static string GetCommandRoutingPrefix( UInt16 destination, UInt16 reference )
