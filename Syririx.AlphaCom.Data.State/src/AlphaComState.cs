@@ -207,12 +207,12 @@ namespace Syririx.AlphaCom.Data.State
 
 
         /// <summary>
-        /// Function returns value indicating whether new station is created or updated (1: new station created, 2: existing station updated, -1: error)
+        /// Function returns value indicating whether new station is created or updated (1: new station created, 0: existing station updated, -1: error)
         /// </summary>
         public int UpdateStation(StationState st)
         {
-            // Both stores return 1 when a station is created, 2 when an existing one is updated,
-            // and -1 on error. The final -1 also covers the case where no store is active.
+            // These are the AlphaComStationStateUpdateCode values; the database store always
+            // returns 0. The final -1 also covers the case where no store is active.
             if (_acsInMemory != null)
                 return _acsInMemory.UpdateStation(st);
             else if (ascMSSQLExists)

@@ -56,14 +56,14 @@ namespace Syririx.AlphaCom.Data.State.InMemory
             if (stInMemory != null)
             {
                 stInMemory.UpdatefromObject(st);
-                return 0; // not added
+                return (int)AlphaComStationStateUpdateCode.Updated;
             }
             else
             {
                 try
                 {
                     _stations.Add(st.GetObjectCopy());
-                    return 1;
+                    return (int)AlphaComStationStateUpdateCode.Added;
                 }
                 catch (Exception)
                 {
