@@ -40,38 +40,38 @@ namespace Support
 						else
 						{
 							ParameterInfo[] parameters = methodInfo.GetParameters();
-							int num = parameters.Length + 1;
-							Type[] array = new Type[num];
+							int argumentCount = parameters.Length + 1;
+							Type[] argumentTypes = new Type[argumentCount];
 							if (methodInfo.DeclaringType.IsValueType)
 							{
-								array[0] = methodInfo.DeclaringType.MakeByRefType();
+								argumentTypes[0] = methodInfo.DeclaringType.MakeByRefType();
 							}
 							else
 							{
-								array[0] = typeof(object);
+								argumentTypes[0] = typeof(object);
 							}
-							for (int i = 1; i < num; i++)
+							for (int i = 1; i < argumentCount; i++)
 							{
-								array[i] = parameters[i - 1].ParameterType;
+								argumentTypes[i] = parameters[i - 1].ParameterType;
 							}
-							DynamicMethod dynamicMethod = new DynamicMethod(string.Empty, methodInfo.ReturnType, array, typeFromHandle, true);
+							DynamicMethod dynamicMethod = new DynamicMethod(string.Empty, methodInfo.ReturnType, argumentTypes, typeFromHandle, true);
 							ILGenerator ilgenerator = dynamicMethod.GetILGenerator();
 							ilgenerator.Emit(OpCodes.Ldarg_0);
-							if (num > 1)
+							if (argumentCount > 1)
 							{
 								ilgenerator.Emit(OpCodes.Ldarg_1);
 							}
-							if (num > 2)
+							if (argumentCount > 2)
 							{
 								ilgenerator.Emit(OpCodes.Ldarg_2);
 							}
-							if (num > 3)
+							if (argumentCount > 3)
 							{
 								ilgenerator.Emit(OpCodes.Ldarg_3);
 							}
-							if (num > 4)
+							if (argumentCount > 4)
 							{
-								for (int i = 4; i < num; i++)
+								for (int i = 4; i < argumentCount; i++)
 								{
 									ilgenerator.Emit(OpCodes.Ldarg_S, (byte)i);
 								}
