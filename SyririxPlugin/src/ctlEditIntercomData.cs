@@ -27,10 +27,10 @@ namespace SyririxPlugin
         {
             // Serializes whatever IntercomData returns, so any value still open in a grid editor
             // is committed before the text is produced.
-            get { return IR.Integriti.Integration.Interface.IntegrationSerializeHelper.SerializeItem(IntercomData); }
+            get { return IntegrationSerializeHelper.SerializeItem(IntercomData); }
             // A null result from deserializing is replaced with a default details object by the
             // IntercomData setter, so the grid always has an object to show.
-            set { IntercomData = IR.Integriti.Integration.Interface.IntegrationSerializeHelper.DeserializeItem<IntercomConnectionDetails>(value); }
+            set { IntercomData = IntegrationSerializeHelper.DeserializeItem<IntercomConnectionDetails>(value); }
         }
 
         public IntercomConnectionDetails IntercomData
